@@ -44,8 +44,8 @@ namespace EqState1 {
             if (specGravTextBox.Text != "") CommonObj.DCValue[1] = Convert.ToDouble(specGravTextBox.Text);
             if (meltPtTextBox.Text != "") CommonObj.DCValue[2] = Convert.ToDouble(meltPtTextBox.Text);
             if (boilPtTextBox.Text != "") CommonObj.DCValue[3] = Convert.ToDouble(boilPtTextBox.Text);
-            if (critPressTextBox.Text != "") CommonObj.DCValue[4] = Convert.ToDouble(critPressTextBox.Text);
-            if (critTempTextBox.Text != "") CommonObj.DCValue[5] = Convert.ToDouble(critTempTextBox.Text);
+            if (critTempTextBox.Text != "") CommonObj.DCValue[4] = Convert.ToDouble(critTempTextBox.Text);
+            if (critPressTextBox.Text != "") CommonObj.DCValue[5] = Convert.ToDouble(critPressTextBox.Text);
             if (critVolTextBox.Text != "") CommonObj.DCValue[6] = Convert.ToDouble(critVolTextBox.Text);
             if (acentricTextBox.Text != "") CommonObj.DCValue[7] = Convert.ToDouble(acentricTextBox.Text);
             if (k1TextBox.Text != "") CommonObj.DCValue[8] = Convert.ToDouble(k1TextBox.Text);
@@ -196,8 +196,8 @@ namespace EqState1 {
                 if (specGravTextBox.Text != "") dbValue[1] = Convert.ToDouble(specGravTextBox.Text);
                 if (meltPtTextBox.Text != "") dbValue[2] = Convert.ToDouble(meltPtTextBox.Text);
                 if (boilPtTextBox.Text != "") dbValue[3] = Convert.ToDouble(boilPtTextBox.Text);
-                if (critPressTextBox.Text != "") dbValue[4] = Convert.ToDouble(critPressTextBox.Text);
-                if (critTempTextBox.Text != "") dbValue[5] = Convert.ToDouble(critTempTextBox.Text);
+                if (critTempTextBox.Text != "") dbValue[4] = Convert.ToDouble(critTempTextBox.Text);
+                if (critPressTextBox.Text != "") dbValue[5] = Convert.ToDouble(critPressTextBox.Text);
                 if (critVolTextBox.Text != "") dbValue[6] = Convert.ToDouble(critVolTextBox.Text);
                 if (acentricTextBox.Text != "") dbValue[7] = Convert.ToDouble(acentricTextBox.Text);
                 if (k1TextBox.Text != "") dbValue[8] = Convert.ToDouble(k1TextBox.Text);
@@ -219,7 +219,7 @@ namespace EqState1 {
                 // Column i receives dbValue[i - 2], so the table's columns from ordinal 2 must
                 // follow dbValue's order. For example, i = 2 writes MolWt (dbValue[0]) into column
                 // 2.
-                for (int i = 2; i < 21; i++)
+                for (int i = 2; i < 23; i++)
                     if (dbValue[i - 2] != null) CommonObj.compDataTable.Rows[DataRow][i] = dbValue[i - 2];
 
                 SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["EqState1.Properties.Settings.CompConnString"].ConnectionString);
