@@ -1590,7 +1590,7 @@ namespace EqState1
                 {
                     return;
                 }
-                EquilTemp = CData[12] / (CData[11] - Math.Log(100.0 * EquilPress)) - CData[13];
+                EquilTemp = CData[12] / (CData[11] - Math.Log(100.0 * PressTxt)) - CData[13];
                 if (Convert.ToDouble(Temp.Text) + 273.15 >= CData[4] || EquilTemp >= CData[4])
                 {
                     AboveTc = true;
