@@ -203,8 +203,13 @@ namespace EqState1
             Notification1.Text = "Calculated Properties for Component:  " + component;
             // ClearData leaves Notification1 alone, so the header set on the line above survives.
             ClearData();
-            double temperature = Convert.ToDouble(Temp.Text) + 273.15;
-            double pressure = Convert.ToDouble(Press.Text);
+            double temperature, pressure;
+            if (!double.TryParse(Temp.Text, out temperature) || !double.TryParse(Press.Text, out pressure))
+            {
+                MessageBox.Show("Need Temperature and Pressure of State", "ERROR of State");
+                return;
+            }
+            temperature += 273.15;
             // The high temperature / high pressure mode drops any phase restriction, so both
             // vapour and liquid roots are attempted.
             if (HTHPCb.IsChecked.Value)
@@ -706,7 +711,7 @@ namespace EqState1
                 // the quadratic one is used.
                 if (CData[7] > 0.49)
                 {
-                    kappa = 0.379642 + 1.48503 * CData[7] - 0.164423 * CData[7] * CData[7] - 1.016666 * Math.Pow(CData[7], 3.0);
+                    kappa = 0.379642 + 1.48503 * CData[7] - 0.164423 * CData[7] * CData[7] + 0.016666 * Math.Pow(CData[7], 3.0);
                 }
                 else
                 {
@@ -1130,7 +1135,7 @@ namespace EqState1
                     qCoef = 1.90475;
                     double energyRatio = (1.0 + 0.945 * shapeDev + 0.134 * shapeDev * shapeDev) / (1.023 + 2.225 * shapeDev + 0.478 * shapeDev * shapeDev);
                     bRatio = (0.0312 + 0.087 * shapeDev + 0.008 * shapeDev * shapeDev) / (1.0 + 2.455 * shapeDev + 0.732 * shapeDev * shapeDev);
-                    yFactor = Math.Exp(energyRatio / Temperature) - k2Coef;
+                    yFactor = Math.Exp(energyRatio * CData[4] / Temperature) - k2Coef;
                     qFactor = 1.0 + qCoef * shapeDev;
                     vPrev = 0.0;
                     vNew = GasR * Temperature / Pressure;
@@ -1145,7 +1150,7 @@ namespace EqState1
                         // The repulsive term diverges as 1.9·eta approaches 1.
                         zRep = 4.0 * shapeFactor * eta / (1.0 - 1.9 * eta);
                         zAtt = z1Coef * qFactor * yFactor * eta / (1.0 + k1Coef * yFactor * eta);
-                        vNew = (1.0 - zRep + zAtt) * GasR * Temperature / Pressure;
+                        vNew = (1.0 + zRep - zAtt) * GasR * Temperature / Pressure;
                         if (Math.Abs(vNew - vPrev) > Math.Abs(vNew - vOld))
                         {
                             vNew = (vPrev + vNew) / 2.0;
@@ -1362,9 +1367,8 @@ namespace EqState1
             }
             if (rb1Opt.IsChecked.Value)
             {
-                if (Temp.Text != "")
+                if (double.TryParse(Temp.Text, out EquilTemp))
                 {
-                    EquilTemp = Convert.ToDouble(Temp.Text);
                     // Antoine in the form used here gives pressure in units of 0.01 bar, with
                     // temperature in C. For example, if the exponential gives 101.3, the pressure
                     // is 1.013 bar.
@@ -1380,9 +1384,10 @@ namespace EqState1
             }
             if (rb2Opt.IsChecked.Value)
             {
-                if (Press.Text != "")
+                double pressValue;
+                if (double.TryParse(Press.Text, out pressValue))
                 {
-                    EquilPress = Convert.ToDouble(Press.Text);
+                    EquilPress = pressValue;
                     // Inverse of the same Antoine form. The pressure in bar is scaled by 100
                     // before taking the log.
                     EquilTemp = CData[12] / (CData[11] - Math.Log(100.0 * EquilPress)) - CData[13];
@@ -1591,7 +1596,8 @@ namespace EqState1
                     return;
                 }
                 EquilTemp = CData[12] / (CData[11] - Math.Log(100.0 * PressTxt)) - CData[13];
-                if (Convert.ToDouble(Temp.Text) + 273.15 >= CData[4] || EquilTemp >= CData[4])
+                double tempValue;
+                if ((double.TryParse(Temp.Text, out tempValue) && tempValue + 273.15 >= CData[4]) || EquilTemp + 273.15 >= CData[4])
                 {
                     AboveTc = true;
                     return;
@@ -1601,7 +1607,7 @@ namespace EqState1
                     return;
                 }
                 Notification3.Text = "TWO Phase Equilibrium Temperature: " + EquilTemp.ToString("F2") + " C";
-                if (Press.Text == "")
+                if (Temp.Text == "")
                 {
                     return;
                 }
@@ -1609,7 +1615,7 @@ namespace EqState1
                 {
                     VapState = true;
                 }
-                if (PressTxt > 1.06 * EquilPress)
+                if (PressTxt > 1.006 * EquilPress)
                 {
                     if (!HTHPCb.IsChecked.Value)
                     {
