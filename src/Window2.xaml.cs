@@ -37,30 +37,33 @@ namespace EqState1 {
         }
         /// <summary>
         /// Slots 0..20 follow the same field order as dbValue in Update_Click. A blank box leaves
-        /// that slot's earlier value in place, and non-numeric text throws FormatException.
+        /// that slot's earlier value in place, and non-numeric text stops the copy at that box with
+        /// a message.
         /// </summary>
         private void DataCopy_Click(object sender, RoutedEventArgs e) {
-            if (molWtTextBox.Text != "") CommonObj.DCValue[0] = Convert.ToDouble(molWtTextBox.Text);
-            if (specGravTextBox.Text != "") CommonObj.DCValue[1] = Convert.ToDouble(specGravTextBox.Text);
-            if (meltPtTextBox.Text != "") CommonObj.DCValue[2] = Convert.ToDouble(meltPtTextBox.Text);
-            if (boilPtTextBox.Text != "") CommonObj.DCValue[3] = Convert.ToDouble(boilPtTextBox.Text);
-            if (critTempTextBox.Text != "") CommonObj.DCValue[4] = Convert.ToDouble(critTempTextBox.Text);
-            if (critPressTextBox.Text != "") CommonObj.DCValue[5] = Convert.ToDouble(critPressTextBox.Text);
-            if (critVolTextBox.Text != "") CommonObj.DCValue[6] = Convert.ToDouble(critVolTextBox.Text);
-            if (acentricTextBox.Text != "") CommonObj.DCValue[7] = Convert.ToDouble(acentricTextBox.Text);
-            if (k1TextBox.Text != "") CommonObj.DCValue[8] = Convert.ToDouble(k1TextBox.Text);
-            if (k2TextBox.Text != "") CommonObj.DCValue[9] = Convert.ToDouble(k2TextBox.Text);
-            if (k3TextBox.Text != "") CommonObj.DCValue[10] = Convert.ToDouble(k3TextBox.Text);
-            if (AntATextBox.Text != "") CommonObj.DCValue[11] = Convert.ToDouble(AntATextBox.Text);
-            if (AntBTextBox.Text != "") CommonObj.DCValue[12] = Convert.ToDouble(AntBTextBox.Text);
-            if (AntCTextBox.Text != "") CommonObj.DCValue[13] = Convert.ToDouble(AntCTextBox.Text);
-            if (FormHeatTextBox.Text != "") CommonObj.DCValue[14] = Convert.ToDouble(FormHeatTextBox.Text);
-            if (FusHeatTextBox.Text != "") CommonObj.DCValue[15] = Convert.ToDouble(FusHeatTextBox.Text);
-            if (VapHeatTextBox.Text != "") CommonObj.DCValue[16] = Convert.ToDouble(VapHeatTextBox.Text);
-            if (CpATextBox.Text != "") CommonObj.DCValue[17] = Convert.ToDouble(CpATextBox.Text);
-            if (CpBTextBox.Text != "") CommonObj.DCValue[18] = Convert.ToDouble(CpBTextBox.Text);
-            if (CpCTextBox.Text != "") CommonObj.DCValue[19] = Convert.ToDouble(CpCTextBox.Text);
-            if (CpDTextBox.Text != "") CommonObj.DCValue[20] = Convert.ToDouble(CpDTextBox.Text);
+            try {
+                if (molWtTextBox.Text != "") CommonObj.DCValue[0] = Convert.ToDouble(molWtTextBox.Text);
+                if (specGravTextBox.Text != "") CommonObj.DCValue[1] = Convert.ToDouble(specGravTextBox.Text);
+                if (meltPtTextBox.Text != "") CommonObj.DCValue[2] = Convert.ToDouble(meltPtTextBox.Text);
+                if (boilPtTextBox.Text != "") CommonObj.DCValue[3] = Convert.ToDouble(boilPtTextBox.Text);
+                if (critTempTextBox.Text != "") CommonObj.DCValue[4] = Convert.ToDouble(critTempTextBox.Text);
+                if (critPressTextBox.Text != "") CommonObj.DCValue[5] = Convert.ToDouble(critPressTextBox.Text);
+                if (critVolTextBox.Text != "") CommonObj.DCValue[6] = Convert.ToDouble(critVolTextBox.Text);
+                if (acentricTextBox.Text != "") CommonObj.DCValue[7] = Convert.ToDouble(acentricTextBox.Text);
+                if (k1TextBox.Text != "") CommonObj.DCValue[8] = Convert.ToDouble(k1TextBox.Text);
+                if (k2TextBox.Text != "") CommonObj.DCValue[9] = Convert.ToDouble(k2TextBox.Text);
+                if (k3TextBox.Text != "") CommonObj.DCValue[10] = Convert.ToDouble(k3TextBox.Text);
+                if (AntATextBox.Text != "") CommonObj.DCValue[11] = Convert.ToDouble(AntATextBox.Text);
+                if (AntBTextBox.Text != "") CommonObj.DCValue[12] = Convert.ToDouble(AntBTextBox.Text);
+                if (AntCTextBox.Text != "") CommonObj.DCValue[13] = Convert.ToDouble(AntCTextBox.Text);
+                if (FormHeatTextBox.Text != "") CommonObj.DCValue[14] = Convert.ToDouble(FormHeatTextBox.Text);
+                if (FusHeatTextBox.Text != "") CommonObj.DCValue[15] = Convert.ToDouble(FusHeatTextBox.Text);
+                if (VapHeatTextBox.Text != "") CommonObj.DCValue[16] = Convert.ToDouble(VapHeatTextBox.Text);
+                if (CpATextBox.Text != "") CommonObj.DCValue[17] = Convert.ToDouble(CpATextBox.Text);
+                if (CpBTextBox.Text != "") CommonObj.DCValue[18] = Convert.ToDouble(CpBTextBox.Text);
+                if (CpCTextBox.Text != "") CommonObj.DCValue[19] = Convert.ToDouble(CpCTextBox.Text);
+                if (CpDTextBox.Text != "") CommonObj.DCValue[20] = Convert.ToDouble(CpDTextBox.Text);
+            } catch { System.Windows.MessageBox.Show("Copy Data Failed"); }
         }
 
         private void ClearData() {
@@ -222,29 +225,28 @@ namespace EqState1 {
                 for (int i = 2; i < 23; i++)
                     if (dbValue[i - 2] != null) CommonObj.compDataTable.Rows[DataRow][i] = dbValue[i - 2];
 
-                SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["EqState1.Properties.Settings.CompConnString"].ConnectionString);
-                conn.Open();
-                // SqlCommandBuilder builds its commands from this query's schema. GetUpdateCommand
-                // needs a primary key or unique column in tbl_Comps.
-                SqlDataAdapter adapt = new SqlDataAdapter("SELECT * FROM tbl_Comps", conn);
-                if (newRec) {
-                    SqlCommandBuilder build = new SqlCommandBuilder(adapt);
-                        adapt.InsertCommand = build.GetInsertCommand();
-                }
-                var builder = new SqlCommandBuilder(adapt);
-                adapt.UpdateCommand = builder.GetUpdateCommand();
+                using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["EqState1.Properties.Settings.CompConnString"].ConnectionString)) {
+                    conn.Open();
+                    // SqlCommandBuilder builds its commands from this query's schema. GetUpdateCommand
+                    // needs a primary key or unique column in tbl_Comps.
+                    SqlDataAdapter adapt = new SqlDataAdapter("SELECT * FROM tbl_Comps", conn);
+                    if (newRec) {
+                        SqlCommandBuilder build = new SqlCommandBuilder(adapt);
+                            adapt.InsertCommand = build.GetInsertCommand();
+                    }
+                    var builder = new SqlCommandBuilder(adapt);
+                    adapt.UpdateCommand = builder.GetUpdateCommand();
 
-                // Sends each row according to its RowState: Added rows are inserted, Modified rows
-                // updated and Deleted rows deleted.
-                adapt.Update(CommonObj.compDataTable);
-                conn.Close();
+                    // Sends each row according to its RowState: Added rows are inserted, Modified rows
+                    // updated and Deleted rows deleted.
+                    adapt.Update(CommonObj.compDataTable);
+                    conn.Close();
+                }
+                CommonObj.compDataTable.AcceptChanges();
                 txtAdd.Visibility = Visibility.Hidden;
             } catch { System.Windows.MessageBox.Show("Update Failed"); }
 
             finally {
-                // Runs even when Update failed. The rows are then marked unchanged, so a later
-                // Update will not resend them.
-                CommonObj.compDataTable.AcceptChanges();
                 NewCompText.Visibility = Visibility.Collapsed;
                 ComponentComboBox.Visibility = Visibility.Visible;
                 // newRec is still true here, so SelectionChanged returns early and the boxes keep
