@@ -4,6 +4,7 @@ using System.Windows;
 using System.ComponentModel;
 using System.Windows.Media;
 using System.Windows.Controls;
+using System.Globalization;
 
 namespace EqState1
 {
@@ -123,20 +124,22 @@ namespace EqState1
                 OrigVal = (float)System.Math.Abs(Val);
             
             nOnes = OrigVal > 0 ? (int)Math.Floor(Math.Log10(OrigVal)) : 0;
-            OrigFact = (float)Math.Round(Math.Pow(10, nOnes), Math.Abs(nOnes));
+            OrigFact = (float)(Math.Abs(nOnes) > 15 ? Math.Pow(10, nOnes) : Math.Round(Math.Pow(10, nOnes), Math.Abs(nOnes)));
             Showa = (float)Math.Round(OrigVal / OrigFact, SDigits) * OrigFact;
 
             string ShowStr = Showa.ToString();
             int lenStr = ShowStr.Length;
+            string DecSep = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+            bool Expo = ShowStr.IndexOf("E") > -1;      // exponent text is neither padded nor cut
 
-            if (ShowStr.IndexOf(".") > -1 & lenStr < SDigits - nOnes + (nOnes < 0 ? 1 : 0))
+            if (!Expo & ShowStr.IndexOf(DecSep) > -1 & lenStr < SDigits - nOnes + (nOnes < 0 ? 1 : 0))
             do
             {
                     ShowStr += "0";
             } while (ShowStr.Length < SDigits - nOnes + (nOnes < 0 ? 1 : 0));
-            if (ShowStr.IndexOf(".") == -1 & lenStr < SDigits)
+            if (!Expo & ShowStr.IndexOf(DecSep) == -1 & lenStr < SDigits)
             {
-                ShowStr += ".";
+                ShowStr += DecSep;
                 do
                 {
                     ShowStr += "0";
@@ -146,8 +149,8 @@ namespace EqState1
             if (NegFlag)
                 ShowStr = "-" + ShowStr;
             
-            if (ShowStr.Length > 6) 
-                return ShowStr.Substring(0, 6);
+            if (!Expo & ShowStr.Length > 6 & ShowStr.IndexOf(DecSep) > -1)
+                return ShowStr.Substring(0, Math.Max(6, ShowStr.IndexOf(DecSep)));      // integer digits stay
             else
                 return ShowStr;
 

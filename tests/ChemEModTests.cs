@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using Microsoft.Win32;
 using Xunit;
 
@@ -11,9 +13,26 @@ namespace EqState1.Tests
         [InlineData(0.05, 3, "0.0500")]         // decimal text padded with zeros
         [InlineData(25.0, 3, "25.0")]           // whole number gets a point and a zero
         [InlineData(123.456789, 6, "123.45")]   // long text cut to 6 characters
+        [InlineData(1234567.0, 3, "1235000")]   // integer digits are never cut
+        [InlineData(2.5e-16, 3, "2.5E-16")]     // below 1e-15: exponent text, neither padded nor cut
         public void ShowVal_FormatsSignificantDigits(double value, int digits, string expected)
         {
             Assert.Equal(expected, new ChemEMod().ShowVal(value, digits));
+        }
+
+        [Fact]
+        public void ShowVal_UsesTheCulturesDecimalSeparator()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal("2,50", new ChemEMod().ShowVal(2.5, 4));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         private const string TestProgram = "EqState1TestOnly";
