@@ -1602,6 +1602,7 @@ namespace EqState1
                     AboveTc = true;
                     return;
                 }
+                AboveTc = false;
                 if (!Upgrd)
                 {
                     return;
