@@ -259,7 +259,7 @@ namespace EqState1
                 }
                 else
                 {
-                    double virialB = -1.0 * CData[6];
+                    double virialB = -CData[6];
                     double virialC = CData[6] * CData[6] / 9.0;
                     double vOld;
                     double vPrev = 0.0;
@@ -324,8 +324,7 @@ namespace EqState1
                     Notification4.Text = "Enter and UPDATE Required Data in Database";
                     return;
                 }
-                // 186631.0092 is 27 × 83.14².
-                double aParam = 186631.00920000003 * CData[4] * CData[4] / (64.0 * CData[5]);
+                double aParam = 27.0 * GasR * GasR * CData[4] * CData[4] / (64.0 * CData[5]);
                 double bParam = GasR * CData[4] / (8.0 * CData[5]);
                 double vOld;
                 double vPrev = 0.0;
@@ -400,15 +399,15 @@ namespace EqState1
                     vPrev = vNew;
                     // Cubic rearranged so that the linear term is isolated, giving a fixed point
                     // near b.
-                    vNew = (Math.Pow(-1.0 * vPrev, 3.0) + (GasR * Temperature / Pressure + bParam) * vPrev * vPrev + aParam * bParam / Pressure) * Pressure / aParam;
+                    vNew = (Math.Pow(-vPrev, 3.0) + (GasR * Temperature / Pressure + bParam) * vPrev * vPrev + aParam * bParam / Pressure) * Pressure / aParam;
                     if (Math.Abs(vNew - vPrev) > Math.Abs(vNew - vOld))
                     {
                         vNew = (vPrev + vNew) / 2.0;
                     }
-                    // 166.28 is 2R. A liquid iterate above twice the ideal volume, or one that
+                    // A liquid iterate above twice the ideal volume, or one that
                     // exceeds the iteration bound, is reported as "NC". This loop has no bound in
                     // its while condition, so this check is the only thing that stops it.
-                    if (vNew > 166.28 * Temperature / Pressure || iter > IterLim)
+                    if (vNew > 2.0 * GasR * Temperature / Pressure || iter > IterLim)
                     {
                         VW1.Text = "NC";
                         VW2.Text = "NC";
@@ -449,9 +448,8 @@ namespace EqState1
                     return;
                 }
                 double vOld;
-                // 2954.8527 is 0.42748 × 83.14², and 7.2032 is 0.08664 × 83.14.
-                double aParam = 2954.8527338080003 * Math.Pow(CData[4], 2.5) / CData[5];
-                double bParam = 7.2032495999999995 * CData[4] / CData[5];
+                double aParam = 0.42748 * GasR * GasR * Math.Pow(CData[4], 2.5) / CData[5];
+                double bParam = 0.08664 * GasR * CData[4] / CData[5];
                 double vPrev = 0.0;
                 double vNew = GasR * Temperature / Pressure;
                 double vIdealPlusB = vNew + bParam;
@@ -526,7 +524,7 @@ namespace EqState1
                     {
                         vNew = (vPrev + vNew) / 2.0;
                     }
-                    if (vNew > 166.28 * Temperature / Pressure || iter > IterLim)
+                    if (vNew > 2.0 * GasR * Temperature / Pressure || iter > IterLim)
                     {
                         RK1.Text = "NC";
                         RK2.Text = "NC";
@@ -577,8 +575,8 @@ namespace EqState1
                     SR5.Background = Brushes.Pink;
                 }
                 double vOld;
-                double aParam = 2954.8527338080003 * Math.Pow(CData[4], 2.0) / CData[5];
-                double bParam = 7.2032495999999995 * CData[4] / CData[5];
+                double aParam = 0.42748 * GasR * GasR * Math.Pow(CData[4], 2.0) / CData[5];
+                double bParam = 0.08664 * GasR * CData[4] / CData[5];
                 // Soave alpha is [1 + m(1 − sqrt(T/Tc))]², with m a quadratic in the acentric
                 // factor. At T = Tc, alpha is 1.
                 double alpha = Math.Pow(1.0 + (0.48508 + 1.55171 * CData[7] - 0.15613 * CData[7] * CData[7]) * (1.0 - Math.Sqrt(Temperature / CData[4])), 2.0);
@@ -656,7 +654,7 @@ namespace EqState1
                     {
                         vNew = (vPrev + vNew) / 2.0;
                     }
-                    if (vNew > 166.28 * Temperature / Pressure || iter > IterLim)
+                    if (vNew > 2.0 * GasR * Temperature / Pressure || iter > IterLim)
                     {
                         SR1.Text = "NC";
                         SR2.Text = "NC";
@@ -704,9 +702,8 @@ namespace EqState1
                     PR5.Background = Brushes.Pink;
                 }
                 double vOld, kappa;
-                // 3160.527 is 0.45724 × 83.14², and 6.46796 is 0.07780 × 83.14.
-                double aParam = 3160.5270182060003 * Math.Pow(CData[4], 2.0) / CData[5];
-                double bParam = 6.4679594400000004 * CData[4] / CData[5];
+                double aParam = 0.457235 * GasR * GasR * Math.Pow(CData[4], 2.0) / CData[5];
+                double bParam = 0.077796 * GasR * CData[4] / CData[5];
                 // Above an acentric factor of 0.49 a cubic kappa correlation is used; otherwise
                 // the quadratic one is used.
                 if (CData[7] > 0.49)
@@ -793,7 +790,7 @@ namespace EqState1
                     {
                         vNew = (vPrev + vNew) / 2.0;
                     }
-                    if (vNew > 166.28 * Temperature / Pressure || iter > IterLim)
+                    if (vNew > 2.0 * GasR * Temperature / Pressure || iter > IterLim)
                     {
                         PR1.Text = "NC";
                         PR2.Text = "NC";
@@ -851,8 +848,8 @@ namespace EqState1
                     PS5.Background = Brushes.Pink;
                 }
                 double vOld;
-                double aParam = 3160.5270182060003 * Math.Pow(CData[4], 2.0) / CData[5];
-                double bParam = 6.4679594400000004 * CData[4] / CData[5];
+                double aParam = 0.457235 * GasR * GasR * Math.Pow(CData[4], 2.0) / CData[5];
+                double bParam = 0.077796 * GasR * CData[4] / CData[5];
                 double kappa = 0.378893 + 1.4897153 * CData[7] - 0.17131848 * CData[7] * CData[7] + 0.0196554 * Math.Pow(CData[7], 3.0) + CData[8] * (1.0 + Math.Sqrt(Temperature / CData[4])) * (0.7 - Temperature / CData[4]);
                 double alpha = Math.Pow(1.0 + kappa * (1.0 - Math.Sqrt(Temperature / CData[4])), 2.0);
                 double vPrev = 0.0;
@@ -927,7 +924,7 @@ namespace EqState1
                     {
                         vNew = (vPrev + vNew) / 2.0;
                     }
-                    if (vNew > 166.28 * Temperature / Pressure || iter > IterLim)
+                    if (vNew > 2.0 * GasR * Temperature / Pressure || iter > IterLim)
                     {
                         PS1.Text = "NC";
                         PS2.Text = "NC";
@@ -985,8 +982,8 @@ namespace EqState1
                     PV5.Background = Brushes.Pink;
                 }
                 double vOld;
-                double aParam = 3160.5270182060003 * Math.Pow(CData[4], 2.0) / CData[5];
-                double bParam = 6.4679594400000004 * CData[4] / CData[5];
+                double aParam = 0.457235 * GasR * GasR * Math.Pow(CData[4], 2.0) / CData[5];
+                double bParam = 0.077796 * GasR * CData[4] / CData[5];
                 double kappa = 0.378893 + 1.4897153 * CData[7] - 0.17131848 * CData[7] * CData[7] + 0.0196554 * Math.Pow(CData[7], 3.0) + (CData[8] + CData[9] * (CData[10] - Temperature / CData[4]) * (1.0 - Math.Sqrt(Temperature / CData[4]))) * (1.0 + Math.Sqrt(Temperature / CData[4])) * (0.7 - Temperature / CData[4]);
                 double alpha = Math.Pow(1.0 + kappa * (1.0 - Math.Sqrt(Temperature / CData[4])), 2.0);
                 double vPrev = 0.0;
@@ -1061,7 +1058,7 @@ namespace EqState1
                     {
                         vNew = (vPrev + vNew) / 2.0;
                     }
-                    if (vNew > 166.28 * Temperature / Pressure || iter > IterLim)
+                    if (vNew > 2.0 * GasR * Temperature / Pressure || iter > IterLim)
                     {
                         PV1.Text = "NC";
                         PV2.Text = "NC";
@@ -1129,9 +1126,9 @@ namespace EqState1
                         shapeFactor = 1.0 + 3.535 * CData[7] + 0.533 * CData[7] * CData[7];
                     }
                     shapeDev = shapeFactor - 1.0;
-                    z1Coef = 9.49 * Math.Pow(shapeFactor, 0.3333333333333333);
-                    k1Coef = 1.7745 * Math.Pow(shapeFactor, 0.3333333333333333);
-                    k2Coef = 1.0617 * Math.Pow(shapeFactor, 0.3333333333333333);
+                    z1Coef = 9.49 * Math.Pow(shapeFactor, 1.0 / 3.0);
+                    k1Coef = 1.7745 * Math.Pow(shapeFactor, 1.0 / 3.0);
+                    k2Coef = 1.0617 * Math.Pow(shapeFactor, 1.0 / 3.0);
                     qCoef = 1.90475;
                     double energyRatio = (1.0 + 0.945 * shapeDev + 0.134 * shapeDev * shapeDev) / (1.023 + 2.225 * shapeDev + 0.478 * shapeDev * shapeDev);
                     bRatio = (0.0312 + 0.087 * shapeDev + 0.008 * shapeDev * shapeDev) / (1.0 + 2.455 * shapeDev + 0.732 * shapeDev * shapeDev);
@@ -1207,8 +1204,7 @@ namespace EqState1
                 else
                 {
                     double aParam = 4.0 * Math.Pow(GasR * CData[4], 2.0) / CData[5] / Math.Exp(2.0);
-                    // 332.56 is 4R.
-                    double bParam = aParam / (332.56 * CData[4]);
+                    double bParam = aParam / (4.0 * GasR * CData[4]);
                     double vOld;
                     double vPrev = 0.0;
                     double vNew = GasR * Temperature / Pressure;
@@ -1218,7 +1214,7 @@ namespace EqState1
                         vOld = vPrev;
                         vPrev = vNew;
                         // Fixed point v = (RT/P)·exp(−a/(RTv)) + b.
-                        vNew = GasR * Temperature / Pressure * Math.Exp(-1.0 * aParam / (GasR * Temperature * vPrev)) + bParam;
+                        vNew = GasR * Temperature / Pressure * Math.Exp(-aParam / (GasR * Temperature * vPrev)) + bParam;
                         if (Math.Abs(vNew - vPrev) > Math.Abs(vNew - vOld))
                         {
                             vNew = (vPrev + vNew) / 2.0;
