@@ -1491,11 +1491,11 @@ namespace EqState1
         /// the saturation pressure. Sets VapState or LiqState, which the equations read at Solve
         /// time.
         /// </summary>
-        private void TempFunction(double TempTxt)
+        private void TempFunction(double Temperature)
         {
             try
             {
-                if (TempTxt < -187.0)
+                if (Temperature < -187.0)
                 {
                     OutRange = true;
                     Notification3.Text = "Temperature BELOW -187 C Invalid Calculation Conditions";
@@ -1505,7 +1505,7 @@ namespace EqState1
                 OutRange = false;
                 // CData[4] is in K, so it is converted to C for the comparison. A NaN Tc makes
                 // this test false, so such a component falls into the below-Tc branch.
-                if (TempTxt > CData[4] - 273.15)
+                if (Temperature > CData[4] - 273.15)
                 {
                     Notification2.Text = "State Temperature ABOVE Critical Temperature (" + (CData[4] - 273.15).ToString() + "C); VAPOR Phase only";
                     VapState = true;
@@ -1525,7 +1525,7 @@ namespace EqState1
                         Notification4.Text = "UPDATE Database to Input constants if available.";
                         return;
                     }
-                    EquilPress = 0.01 * Math.Exp(CData[11] - CData[12] / (TempTxt + CData[13]));
+                    EquilPress = 0.01 * Math.Exp(CData[11] - CData[12] / (Temperature + CData[13]));
                     Notification2.Text = "TWO Phase Equilibrium Pressure: " + EquilPress.ToString("F2") + " bar";
                     if (Press.Text == "")
                     {
@@ -1583,7 +1583,7 @@ namespace EqState1
         /// Estimates the saturation temperature from the Antoine equation and marks the state above
         /// Tc when either temperature reaches Tc.
         /// </summary>
-        private void PressFunction(double PressTxt)
+        private void PressFunction(double Pressure)
         {
             try
             {
@@ -1591,7 +1591,7 @@ namespace EqState1
                 {
                     return;
                 }
-                EquilTemp = CData[12] / (CData[11] - Math.Log(100.0 * PressTxt)) - CData[13];
+                EquilTemp = CData[12] / (CData[11] - Math.Log(100.0 * Pressure)) - CData[13];
                 double tempValue;
                 if ((double.TryParse(Temp.Text, out tempValue) && tempValue + 273.15 >= CData[4]) || EquilTemp + 273.15 >= CData[4])
                 {
@@ -1608,11 +1608,11 @@ namespace EqState1
                 {
                     return;
                 }
-                if (PressTxt < 0.994 * EquilPress)
+                if (Pressure < 0.994 * EquilPress)
                 {
                     VapState = true;
                 }
-                if (PressTxt > 1.006 * EquilPress)
+                if (Pressure > 1.006 * EquilPress)
                 {
                     if (!HTHPCb.IsChecked.Value)
                     {
