@@ -23,7 +23,7 @@ namespace EqState1 {
         /// Index into compDataTable.Rows of the row being shown or edited. Update writes to this
         /// row.
         /// </summary>
-        private int DataRow;
+        private int RowIndex;
 
         public Window2() { InitializeComponent(); }
 
@@ -95,13 +95,13 @@ namespace EqState1 {
         }
 
         private void ComponentComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            var nrecs = ComponentComboBox.SelectedIndex;
+            var index = ComponentComboBox.SelectedIndex;
             // SelectedIndex is -1 when the typed text matches no item.
-            if (nrecs == -1 || newRec)
+            if (index == -1 || newRec)
                 return;
-            FillData(nrecs);
-            // Set only after FillData, so an index that fails to load leaves DataRow unchanged.
-            DataRow = nrecs;
+            FillData(index);
+            // Set only after FillData, so an index that fails to load leaves RowIndex unchanged.
+            RowIndex = index;
         }
         /// <summary>
         /// DBNull.ToString() gives "", so null columns show as empty boxes, and Update then skips
@@ -139,7 +139,7 @@ namespace EqState1 {
                 // The row joins the table before it has a name, so it appears in the bound combo
                 // list at once.
                 CommonObj.compDataTable.Rows.Add(row);
-                DataRow = CommonObj.compDataTable.Rows.Count - 1;      // Index of new Row = Datarow
+                RowIndex = CommonObj.compDataTable.Rows.Count - 1;      // Index of new Row
                 // A blank name lets the duplicate check in Update skip this row when the user
                 // types a non-empty name.
                 row["Component"] = "";
@@ -159,7 +159,7 @@ namespace EqState1 {
                         newRec = false;
                         // Deleting a row still in the Added state removes it from the table at
                         // once.
-                        CommonObj.compDataTable.Rows[DataRow].Delete();
+                        CommonObj.compDataTable.Rows[RowIndex].Delete();
                         txtAdd.Visibility = Visibility.Hidden;
                         NewCompText.Visibility = Visibility.Collapsed;
                         ComponentComboBox.Visibility = Visibility.Visible;
@@ -178,7 +178,7 @@ namespace EqState1 {
                         if (System.Windows.Forms.MessageBox.Show("Duplicate Component NAME, DELETE Record?", "Duplicate Component Name ERROR",
                         MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK) {
                             newRec = false;
-                            CommonObj.compDataTable.Rows[DataRow].Delete();
+                            CommonObj.compDataTable.Rows[RowIndex].Delete();
                             txtAdd.Visibility = Visibility.Hidden;
                             NewCompText.Visibility = Visibility.Collapsed;
                             ComponentComboBox.Visibility = Visibility.Visible;
@@ -217,13 +217,13 @@ namespace EqState1 {
                 if (CpCTextBox.Text != "") dbValue[19] = Convert.ToDouble(CpCTextBox.Text);
                 if (CpDTextBox.Text != "") dbValue[20] = Convert.ToDouble(CpDTextBox.Text);
 
-                if (newRec) CommonObj.compDataTable.Rows[DataRow]["Component"] = NewCompText.Text;
-                else CommonObj.compDataTable.Rows[DataRow]["Component"] = ComponentComboBox.Text;
+                if (newRec) CommonObj.compDataTable.Rows[RowIndex]["Component"] = NewCompText.Text;
+                else CommonObj.compDataTable.Rows[RowIndex]["Component"] = ComponentComboBox.Text;
                 // Column i receives dbValue[i - 2], so the table's columns from ordinal 2 must
                 // follow dbValue's order. For example, i = 2 writes MolWt (dbValue[0]) into column
                 // 2.
                 for (int i = 2; i < 23; i++)
-                    if (dbValue[i - 2] != null) CommonObj.compDataTable.Rows[DataRow][i] = dbValue[i - 2];
+                    if (dbValue[i - 2] != null) CommonObj.compDataTable.Rows[RowIndex][i] = dbValue[i - 2];
 
                 using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["EqState1.Properties.Settings.CompConnString"].ConnectionString)) {
                     conn.Open();
@@ -251,7 +251,7 @@ namespace EqState1 {
                 ComponentComboBox.Visibility = Visibility.Visible;
                 // newRec is still true here, so SelectionChanged returns early and the boxes keep
                 // the values just entered.
-                ComponentComboBox.SelectedIndex = DataRow;
+                ComponentComboBox.SelectedIndex = RowIndex;
                 newRec = false;
             }
         }
