@@ -118,7 +118,7 @@ namespace EqState1
 
             bool NegFlag = false;
             float OrigVal, OrigFact, Showa;
-            int i, nOnes;
+            int nOnes;
 
             if (Val < 0) NegFlag = true;
                 OrigVal = (float)System.Math.Abs(Val);
